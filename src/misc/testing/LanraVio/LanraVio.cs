@@ -660,6 +660,8 @@ namespace LanraVio
                 statusDir4 = msg;
             if (n == 5)
                 statusDir5 = msg;
+            if (n == 6)
+                statusDir6 = msg;
         }
         #endregion
 
