@@ -415,7 +415,7 @@ namespace LanraVio
                                     if (netinfo.LastWriteTime > rnetinfo.LastWriteTime)
                                     {
                                         // <-- local is newer so push out
-                                        updateFiles = false;
+                                        updateFiles = true;
                                     }
                                     else networkUpdateFile = true;
                                 }
