@@ -5,9 +5,8 @@ using Xunit;
 
 namespace LanraVio.Tests
 {
-    public class FormTests
+    public class FormTests : LogsFolder
     {
-        string logs = Harness.NewLogs();
 
         string Local()
         {

@@ -9,6 +9,23 @@ using Xunit;
 
 namespace LanraVio.Tests
 {
+    // each test gets its own logs folder, removed afterwards
+    public abstract class LogsFolder : IDisposable
+    {
+        protected string logs = Harness.NewLogs();
+
+        public void Dispose()
+        {
+            try
+            {
+                Directory.Delete(logs, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+
     // a temporary logs folder with the files the program reads, and the form driven as a user would
     static class Harness
     {

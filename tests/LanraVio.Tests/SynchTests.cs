@@ -5,9 +5,8 @@ using Xunit;
 
 namespace LanraVio.Tests
 {
-    public class SynchTests
+    public class SynchTests : LogsFolder
     {
-        string logs = Harness.NewLogs();
         string remote;
 
         public SynchTests()
