@@ -7,7 +7,6 @@ namespace LanraVio.Tests
 {
     public class FormTests : LogsFolder
     {
-
         string Local()
         {
             return Path.Combine(logs, "net", "TRACTOR1");
@@ -20,10 +19,10 @@ namespace LanraVio.Tests
             return path;
         }
 
-        frmmain ShowWithLocalFile(int interval, int ticked, params string[] remotes)
+        frmmain ShowWithLocalFile(int ticked, params string[] remotes)
         {
             Harness.WriteGps(logs, "TRACTOR1", "");
-            Harness.WriteNet(logs, interval, ticked, remotes);
+            Harness.WriteNet(logs, ticked, remotes);
             Directory.CreateDirectory(Local());
             File.WriteAllText(Path.Combine(Local(), "a.net"), "field a");
             return Harness.Show();
@@ -34,7 +33,7 @@ namespace LanraVio.Tests
         {
             string share = Path.Combine(logs, "share");
             Harness.WriteGps(logs, "COMBINE7", share);
-            Harness.WriteNet(logs, 0, 1, Remote(1), Remote(2));
+            Harness.WriteNet(logs, 1, Remote(1), Remote(2));
 
             using (frmmain form = Harness.Show())
             {
@@ -67,7 +66,7 @@ namespace LanraVio.Tests
         [Fact]
         public void Remove_TakesSelectedThenLast_AndClosingSavesList()
         {
-            using (frmmain form = ShowWithLocalFile(0, 0, Remote(1), Remote(2), Remote(3)))
+            using (frmmain form = ShowWithLocalFile(0, Remote(1), Remote(2), Remote(3)))
             {
                 ListView list = Harness.Find<ListView>(form, "listViewRemoteLocations");
                 Button remove = Harness.Find<Button>(form, "btnRemove");
@@ -85,7 +84,7 @@ namespace LanraVio.Tests
         [Fact]
         public void Tick_SavesAndSyncsTheLocation()
         {
-            using (frmmain form = ShowWithLocalFile(0, 0, Remote(1)))
+            using (frmmain form = ShowWithLocalFile(0, Remote(1)))
             {
                 Harness.Find<ListView>(form, "listViewRemoteLocations").Items[0].Checked = true;
                 Assert.Equal(1, (int)Harness.ReadNet(logs)["Snetpath1"]);
@@ -98,7 +97,7 @@ namespace LanraVio.Tests
         [Fact]
         public void ManualUpdate_PushesLocalFilesAndShowsCompleted()
         {
-            using (frmmain form = ShowWithLocalFile(0, 1, Remote(1)))
+            using (frmmain form = ShowWithLocalFile(1, Remote(1)))
             {
                 Harness.Find<Button>(form, "btnUpdate").PerformClick();
                 Assert.True(Harness.Pump(() => Harness.Status(form, 0).StartsWith("Completed"), 20));
@@ -114,7 +113,7 @@ namespace LanraVio.Tests
             string[] remotes = new string[6];
             for (int i = 0; i < 6; i++)
                 remotes[i] = Remote(i + 1);
-            using (frmmain form = ShowWithLocalFile(0, 6, remotes))
+            using (frmmain form = ShowWithLocalFile(6, remotes))
             {
                 Harness.Find<NumericUpDown>(form, "numInterval").Value = 3;
                 Func<bool> allCompleted = () =>
@@ -134,7 +133,7 @@ namespace LanraVio.Tests
         [Fact]
         public void FolderWatcher_PushesANewLocalFileWithNoClick()
         {
-            using (frmmain form = ShowWithLocalFile(0, 1, Remote(1)))
+            using (frmmain form = ShowWithLocalFile(1, Remote(1)))
             {
                 File.WriteAllText(Path.Combine(Local(), "b.net"), "field b");
                 string pushed = Path.Combine(Remote(1), "TRACTOR1", "b.net");

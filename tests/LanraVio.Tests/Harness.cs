@@ -45,8 +45,8 @@ namespace LanraVio.Tests
                 + "</NetworkID><netpath>" + netpath + "</netpath></FormSettings></AppSettings>");
         }
 
-        // remotes: up to six folders; the first 'ticked' of them are checked
-        public static void WriteNet(string logs, int interval, int ticked, params string[] remotes)
+        // Net.xml with Auto off; remotes: up to six folders, the first 'ticked' of them checked
+        public static void WriteNet(string logs, int ticked, params string[] remotes)
         {
             DataTable table = new DataTable("FormSettings");
             for (int i = 1; i <= 6; i++)
@@ -60,7 +60,7 @@ namespace LanraVio.Tests
                 row["Rnetpath" + (i + 1)] = i < remotes.Length ? remotes[i] : "";
                 row["Snetpath" + (i + 1)] = i < ticked ? 1 : 0;
             }
-            row["NetInterval"] = interval;
+            row["NetInterval"] = 0;
             table.Rows.Add(row);
             DataSet set = new DataSet("MenuSettings");
             set.Tables.Add(table);
