@@ -16,6 +16,7 @@ public class error
 
 	public static StreamWriter debugfile;
 	public static StreamWriter genlogfile;
+	[ThreadStatic] static bool inlogerror;	// log is handling its own failure: opendebug must not call log again
 
 		
 	public error()
@@ -94,8 +95,10 @@ public class error
 			catch(Exception e)
 			{
 			
+			inlogerror=true;
 			opendebug("error-netERR.log");
 			writedebug(e.Message+e.StackTrace+"\r\nError:"+errortxt);closedebug();
+			inlogerror=false;
 				
 				
 				if (e.Message.IndexOf("Could not find a part of")>-1)
@@ -171,7 +174,7 @@ public class error
 			{
 			Directory.CreateDirectory(Setup.logspath);
 			}
-		else log(e.Message+"\n"+e.StackTrace,"error-net.log");
+		else if (!inlogerror) log(e.Message+"\n"+e.StackTrace,"error-net.log");
 	}
 	}
 	

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -91,6 +92,12 @@ namespace LanraVio.Tests
         public static string Status(Form form, int row)
         {
             return Find<ListView>(form, "listViewRemoteLocations").Items[row].SubItems[1].Text;
+        }
+
+        // a folder that nothing can write into, not even root: chattr +i, undone with on = false
+        public static void Immutable(string path, bool on)
+        {
+            Process.Start("chattr", (on ? "+i \"" : "-i \"") + path + "\"").WaitForExit();
         }
 
         // runs the message loop until done() holds, for at most the given seconds

@@ -100,8 +100,19 @@ namespace LanraVio.Tests
         }
 
         [Fact]
-        public void Log_WritesIntoLogsFolder_DatedSeparatorForNetLog()
+        public void Log_WritesIntoLogsFolder_DatedSeparatorForNetLog_UnwritableFolderReturns()
         {
+            Harness.Immutable(logs, true);
+            try
+            {
+                error.log("lost text", "error-net.log");
+            }
+            finally
+            {
+                Harness.Immutable(logs, false);
+            }
+            Assert.Empty(Directory.GetFiles(logs));
+
             error.log("plain text", "other.log");
             error.log("net text", "error-net.log");
 
