@@ -29,15 +29,21 @@ namespace LanraVio.Tests
         }
 
         [Fact]
-        public void Start_ReadsSettingsCreatesLocalFolderAndListsRemotes()
+        public void Start_ReadsSettingsAndListsRemotes_RemovesOldFoldersButItsOwn()
         {
             string share = Path.Combine(logs, "share");
             Harness.WriteGps(logs, "COMBINE7", share);
             Harness.WriteNet(logs, 1, Remote(1), Remote(2));
+            Directory.CreateDirectory(Path.Combine(share, "OLD9"));
+            Directory.CreateDirectory(Path.Combine(share, "COMBINE7"));
+            File.WriteAllText(Path.Combine(share, "COMBINE7", "mine.net"), "kept");
+            foreach (string old in Directory.GetDirectories(share))
+                Directory.SetLastWriteTime(old, DateTime.Now.AddDays(-3));
 
             using (frmmain form = Harness.Show())
             {
-                Assert.True(Directory.Exists(Path.Combine(share, "COMBINE7")));
+                Assert.False(Directory.Exists(Path.Combine(share, "OLD9")));
+                Assert.Equal("kept", File.ReadAllText(Path.Combine(share, "COMBINE7", "mine.net")));
                 ListView list = Harness.Find<ListView>(form, "listViewRemoteLocations");
                 Assert.Equal(2, list.Items.Count);
                 Assert.Equal(Remote(1), list.Items[0].Text);

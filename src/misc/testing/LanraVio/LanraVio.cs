@@ -205,7 +205,7 @@ namespace LanraVio
                 {
                     di = new DirectoryInfo(dirs[x]);
                     TimeSpan ts = System.DateTime.Now - di.CreationTime;
-                    if (ts.TotalDays > 2)
+                    if (ts.TotalDays > 2 && di.Name.ToUpper() != Setup.NetworkID.ToUpper())  // this machine's own folder stays
                     {
                         try
                         {
