@@ -527,11 +527,11 @@ namespace LanraVio
 
                                 }
 
-                                if (loc.Length < rnetfiles.Length)
+                                if (rnetfiles.Length > 0)
                                 {
                                     //
                                     // just copy and rename
-                                    if (Setup.debug == 1) error.writedebug("Remote has more files than local! " + loc.Length + " R=" + rnetfiles.Length);
+                                    if (Setup.debug == 1) error.writedebug("Check remote files against local " + loc.Length + " R=" + rnetfiles.Length);
                                     lFound = false;
                                     for (int r = 0; r < rnetfiles.Length; r++)
                                     {

@@ -83,6 +83,7 @@ namespace LanraVio.Tests
             Put(pushLocal, "NetUpdate.txt", "", 0);
             Put(pushLocal, "local.net", "local only");
             Put(pushRemote, "NetUpdate.txt", "", 1);
+            Put(pushRemote, "stale.net", "same count, other name");
 
             string pullLocal = Path.Combine(Setup.netpath, "TRACTOR5");
             string pullRemote = Path.Combine(remote, "TRACTOR5");
@@ -96,6 +97,7 @@ namespace LanraVio.Tests
 
             Assert.Equal("local only", File.ReadAllText(Path.Combine(pushRemote, "local.net")));
             Assert.Equal("newer field", File.ReadAllText(Path.Combine(pullLocal, "field.net")));
+            Assert.False(File.Exists(Path.Combine(pushRemote, "stale.net")));
             Assert.False(File.Exists(Path.Combine(pullLocal, "extra.net")));
         }
 
