@@ -587,8 +587,9 @@ namespace LanraVio
 
                                         if (lFound == false)
                                         {
-                                            if (updateFiles == false)
+                                            if (networkUpdateFile == true)
                                             {
+                                                // remote has the newer update file, so its extra files belong locally
                                                 pmainform.UpdateUIFromThread("copy files" , pstatus);
                                                 pBack.ReportProgress(20);
 

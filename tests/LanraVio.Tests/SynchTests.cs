@@ -92,6 +92,7 @@ namespace LanraVio.Tests
             Put(pullLocal, "extra.net", "extra");
             Put(pullRemote, "NetUpdate.txt", "", 0);
             Put(pullRemote, "field.net", "newer field", 1);
+            Put(pullRemote, "more.net", "only on the newer remote");
 
             CopyFiles();
 
@@ -99,6 +100,8 @@ namespace LanraVio.Tests
             Assert.Equal("newer field", File.ReadAllText(Path.Combine(pullLocal, "field.net")));
             Assert.False(File.Exists(Path.Combine(pushRemote, "stale.net")));
             Assert.False(File.Exists(Path.Combine(pullLocal, "extra.net")));
+            Assert.Equal("only on the newer remote", File.ReadAllText(Path.Combine(pullLocal, "more.net")));
+            Assert.True(File.Exists(Path.Combine(pullRemote, "more.net")));
         }
 
         [Fact]
