@@ -361,7 +361,15 @@ namespace LanraVio
                                 if (bFound == false)
                                 {
                                     if (Setup.debug == 1) error.writedebug("Copy: " + rnetfiles[n].FullName + " to " + ld + "\\" + rnetfiles[n].Name);
-                                    File.Copy(rnetfiles[n].FullName, ld + "\\" + rnetfiles[n].Name);
+                                    try
+                                    {
+                                        File.Copy(rnetfiles[n].FullName, ld + "\\" + rnetfiles[n].Name);
+                                    }
+                                    catch (System.Exception ex)
+                                    {
+                                        if (Setup.debug == 1) error.writedebug("File copy error: " + rnetfiles[n].FullName + " , " + ld + "\\" + rnetfiles[n].Name + "\r\n" + ex.Message);
+                                        error.log("File copy error: " + rnetfiles[n].FullName + " , " + ld + "\\" + rnetfiles[n].Name + "\r\n" + ex.Message, "error-net.log");
+                                    }
                                 }
                             }
                             //

@@ -56,7 +56,7 @@ namespace LanraVio.Tests
         }
 
         [Fact]
-        public void OtherMachines_RemoteNetMasterIsPulled_RemoteOnlyFolderIsCopied()
+        public void OtherMachines_RemoteNetMasterIsPulled_RemoteOnlyFolderIsCopied_EvenAfterAFailedCopy()
         {
             string local = Path.Combine(Setup.netpath, "TRACTOR2");
             string master = Path.Combine(remote, "TRACTOR2");
@@ -66,8 +66,20 @@ namespace LanraVio.Tests
             Put(master, "field.net", "from the master", 1);
             Put(master, "more.net", "more");
             Put(Path.Combine(remote, "TRACTOR3"), "only.net", "only remote");
+            string locked = Path.Combine(Setup.netpath, "TRACTOR6");
+            Put(locked, "field.net", "old");
+            Put(Path.Combine(remote, "TRACTOR6"), "NetMaster.txt", "");
+            Put(Path.Combine(remote, "TRACTOR6"), "new.net", "can't be copied");
 
-            CopyFiles();
+            Harness.Immutable(locked, true);
+            try
+            {
+                CopyFiles();
+            }
+            finally
+            {
+                Harness.Immutable(locked, false);
+            }
 
             Assert.Equal("from the master", File.ReadAllText(Path.Combine(local, "field.net")));
             Assert.Equal("more", File.ReadAllText(Path.Combine(local, "more.net")));
