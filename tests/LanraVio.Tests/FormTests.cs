@@ -70,9 +70,9 @@ namespace LanraVio.Tests
         }
 
         [Fact]
-        public void Remove_TakesSelectedThenLast_AndClosingSavesList()
+        public void Remove_TakesSelectedThenLast_StopsTheirSync_AndClosingSavesList()
         {
-            using (frmmain form = ShowWithLocalFile(0, Remote(1), Remote(2), Remote(3)))
+            using (frmmain form = ShowWithLocalFile(3, Remote(1), Remote(2), Remote(3)))
             {
                 ListView list = Harness.Find<ListView>(form, "listViewRemoteLocations");
                 Button remove = Harness.Find<Button>(form, "btnRemove");
@@ -80,6 +80,10 @@ namespace LanraVio.Tests
                 remove.PerformClick();
                 list.SelectedItems.Clear();
                 remove.PerformClick();
+                Harness.Find<Button>(form, "btnUpdate").PerformClick();
+                Assert.True(Harness.Pump(() => Harness.Status(form, 0).StartsWith("Completed"), 20));
+                Assert.True(File.Exists(Path.Combine(Remote(2), "TRACTOR1", "a.net")));
+                Assert.False(Directory.Exists(Path.Combine(Remote(1), "TRACTOR1")));
                 form.Close();
             }
 

@@ -563,6 +563,7 @@ namespace LanraVio
                             if (r.remotepath == l.remotepath)
                             {
                                 found = false;
+                                todolist[x] = l;  //keep its list index current
                                 break;
                             }
                         }
@@ -582,6 +583,12 @@ namespace LanraVio
                             }
                         }
                     }
+                }
+                for (x = todolist.Count - 1; x >= 0; x--)
+                {
+                    r = (RemoteProcess)todolist[x];
+                    if (r.IndexList >= listViewRemoteLocations.Items.Count || listViewRemoteLocations.Items[r.IndexList].Text != r.remotepath)
+                        todolist.RemoveAt(x);  //removed from the list
                 }
                 if (Setup.debug == 1)
                     error.writedebug("update todolist Items: " + todolist.Count);
