@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -118,7 +119,7 @@ namespace LanraVio.Tests
         }
 
         [Fact]
-        public void AutoInterval_SyncsAllSixCheckedLocationsWithNoClick()
+        public void AutoInterval_SyncsAllSixCheckedLocationsWithNoClick_ZeroStaysOff()
         {
             string[] remotes = new string[6];
             for (int i = 0; i < 6; i++)
@@ -136,6 +137,13 @@ namespace LanraVio.Tests
                 Assert.True(Harness.Pump(allCompleted, 40));
                 foreach (string remote in remotes)
                     Assert.True(File.Exists(Path.Combine(remote, "TRACTOR1", "a.net")));
+
+                Harness.Find<NumericUpDown>(form, "numInterval").Value = 0;
+                Button update = Harness.Find<Button>(form, "btnUpdate");
+                Assert.True(Harness.Pump(() => update.Enabled, 20));
+                Timer minute = (Timer)typeof(frmmain).GetField("timer2", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                typeof(Timer).GetMethod("OnTick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(minute, new object[] { EventArgs.Empty });
+                Assert.False(Harness.Pump(() => !update.Enabled, 4));
                 form.Close();
             }
         }

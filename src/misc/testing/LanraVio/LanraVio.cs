@@ -1135,7 +1135,8 @@ namespace LanraVio
 
         private void timer2_Tick(object sender, EventArgs e)
         {
-            timer1.Enabled = true;
+            if (Setup.NetInterval > 0)  // Auto 0 keeps the sync timer off
+                timer1.Enabled = true;
         }
 
         private void mnuCreateDebug_Click(object sender, EventArgs e)
