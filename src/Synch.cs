@@ -597,7 +597,7 @@ namespace LanraVio
                                         {
                                             if (networkUpdateFile == true)
                                             {
-                                                // remote has the newer update file, so its extra files belong locally
+                                                // remote has the update file, so its extra files belong locally
                                                 pmainform.UpdateUIFromThread("copy files" , pstatus);
                                                 pBack.ReportProgress(20);
 
