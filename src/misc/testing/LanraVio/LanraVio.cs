@@ -137,10 +137,10 @@ namespace LanraVio
 
                 if (Setup.Rnetpath1.Length > 0)
                 {
-                    ListViewItem item8 = new ListViewItem();
-                    item8.Text = Setup.Rnetpath1;
-                    item8.SubItems.Add("-");
-                    listViewRemoteLocations.Items.Add(item8);
+                    ListViewItem item = new ListViewItem();
+                    item.Text = Setup.Rnetpath1;
+                    item.SubItems.Add("-");
+                    listViewRemoteLocations.Items.Add(item);
                     error.log(Setup.Snetpath1.ToString() + "   Setup.Rnetpath1 = " + Setup.Rnetpath1, "error-net.log");
                     if (Setup.Snetpath1 > 0)
                     {
@@ -149,51 +149,51 @@ namespace LanraVio
                 }
                 if (Setup.Rnetpath2.Length > 0)
                 {
-                    ListViewItem item8 = new ListViewItem();
-                    item8.Text = Setup.Rnetpath2;
-                    item8.SubItems.Add("-");
+                    ListViewItem item = new ListViewItem();
+                    item.Text = Setup.Rnetpath2;
+                    item.SubItems.Add("-");
                     error.log(Setup.Snetpath2.ToString() + "   Setup.Rnetpath2 = " + Setup.Rnetpath2, "error-net.log");
-                    listViewRemoteLocations.Items.Add(item8);
+                    listViewRemoteLocations.Items.Add(item);
                     if (Setup.Snetpath2 > 0)
                         listViewRemoteLocations.Items[listViewRemoteLocations.Items.Count - 1].Checked = true;
                 }
                 if (Setup.Rnetpath3.Length > 0)
                 {
-                    ListViewItem item2 = new ListViewItem();
-                    item2.Text = Setup.Rnetpath3;
-                    item2.SubItems.Add("-");
+                    ListViewItem item = new ListViewItem();
+                    item.Text = Setup.Rnetpath3;
+                    item.SubItems.Add("-");
                     error.log(Setup.Snetpath3.ToString() + "   Setup.Rnetpath3 = " + Setup.Rnetpath3, "error-net.log");
-                    listViewRemoteLocations.Items.Add(item2);
+                    listViewRemoteLocations.Items.Add(item);
                     if (Setup.Snetpath3 > 0)
                         listViewRemoteLocations.Items[listViewRemoteLocations.Items.Count - 1].Checked = true;
                 }
                 if (Setup.Rnetpath4.Length > 0)
                 {
-                    ListViewItem item2 = new ListViewItem();
-                    item2.Text = Setup.Rnetpath4;
-                    item2.SubItems.Add("-");
+                    ListViewItem item = new ListViewItem();
+                    item.Text = Setup.Rnetpath4;
+                    item.SubItems.Add("-");
                     error.log(Setup.Snetpath4.ToString() + "   Setup.Rnetpath4 = " + Setup.Rnetpath4, "error-net.log");
-                    listViewRemoteLocations.Items.Add(item2);
+                    listViewRemoteLocations.Items.Add(item);
                     if (Setup.Snetpath4 > 0)
                         listViewRemoteLocations.Items[listViewRemoteLocations.Items.Count - 1].Checked = true;
                 }
                 if (Setup.Rnetpath5.Length > 0)
                 {
-                    ListViewItem item2 = new ListViewItem();
-                    item2.Text = Setup.Rnetpath5;
-                    item2.SubItems.Add("-");
+                    ListViewItem item = new ListViewItem();
+                    item.Text = Setup.Rnetpath5;
+                    item.SubItems.Add("-");
                     error.log(Setup.Snetpath5.ToString() + "   Setup.Rnetpath5 = " + Setup.Rnetpath5, "error-net.log");
-                    listViewRemoteLocations.Items.Add(item2);
+                    listViewRemoteLocations.Items.Add(item);
                     if (Setup.Snetpath5 > 0)
                         listViewRemoteLocations.Items[listViewRemoteLocations.Items.Count - 1].Checked = true;
                 }
                 if (Setup.Rnetpath6.Length > 0)
                 {
-                    ListViewItem item2 = new ListViewItem();
-                    item2.Text = Setup.Rnetpath6;
-                    item2.SubItems.Add("-");
+                    ListViewItem item = new ListViewItem();
+                    item.Text = Setup.Rnetpath6;
+                    item.SubItems.Add("-");
                     error.log(Setup.Snetpath6.ToString() + "   Setup.Rnetpath6 = " + Setup.Rnetpath6, "error-net.log");
-                    listViewRemoteLocations.Items.Add(item2);
+                    listViewRemoteLocations.Items.Add(item);
                     if (Setup.Snetpath6 > 0)
                         listViewRemoteLocations.Items[listViewRemoteLocations.Items.Count - 1].Checked = true;
                 }
