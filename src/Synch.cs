@@ -19,16 +19,12 @@ namespace LanraVio
             pmainform = pm;
         }
 
-        public int CopyFiles(frmmain.RemoteProcess prp, FileInfo[] localnetfiles)
+        public int CopyFiles(frmmain.RemoteProcess rp, FileInfo[] localnetfiles)
         {
 
             int bError = 0;
             pmainform.UpdateUIFromThread("Checking", pstatus);
             pBack.ReportProgress(10);
-
-            frmmain.RemoteProcess rp;
-            rp = new LanraVio.frmmain.RemoteProcess();
-            rp = (LanraVio.frmmain.RemoteProcess)prp;
 
             String filepath;
 

@@ -547,7 +547,6 @@ namespace LanraVio
                 RemoteProcess r;
                 int x;
                 int start = todolist.Count;
-                r = new RemoteProcess();
                 for (int i = 0; i < listViewRemoteLocations.Items.Count; i++)
                 {
                     RemoteProcess l;
@@ -700,7 +699,6 @@ namespace LanraVio
             if (todolist.Count > 0)
             {
                 RemoteProcess r;
-                r = new RemoteProcess();
                 r = (RemoteProcess)todolist[0];
                 listViewRemoteLocations.Items[r.IndexList].SubItems[1].Text = statusDir1;
             }
@@ -953,7 +951,6 @@ namespace LanraVio
             if (todolist.Count > 1)
             {
                 RemoteProcess r;
-                r = new RemoteProcess();
                 r = (RemoteProcess)todolist[1];
                 listViewRemoteLocations.Items[r.IndexList].SubItems[1].Text = statusDir2;
             }
@@ -968,7 +965,6 @@ namespace LanraVio
             if (todolist.Count > 2)
             {
                 RemoteProcess r;
-                r = new RemoteProcess();
                 r = (RemoteProcess)todolist[2];
                 listViewRemoteLocations.Items[r.IndexList].SubItems[1].Text = statusDir3;
             }
@@ -1017,7 +1013,6 @@ namespace LanraVio
             if (todolist.Count > 3)
             {
                 RemoteProcess r;
-                r = new RemoteProcess();
                 r = (RemoteProcess)todolist[3];
                 listViewRemoteLocations.Items[r.IndexList].SubItems[1].Text = statusDir4;
             }
@@ -1032,7 +1027,6 @@ namespace LanraVio
             if (todolist.Count > 4)
             {
                 RemoteProcess r;
-                r = new RemoteProcess();
                 r = (RemoteProcess)todolist[4];
                 listViewRemoteLocations.Items[r.IndexList].SubItems[1].Text = statusDir5;
             }
@@ -1046,7 +1040,6 @@ namespace LanraVio
             if (todolist.Count > 0)
             {
                 RemoteProcess r;
-                r = new RemoteProcess();
                 r = (RemoteProcess)todolist[0];
                 listViewRemoteLocations.Items[r.IndexList].SubItems[1].Text = statusDir1;
             }
@@ -1058,7 +1051,6 @@ namespace LanraVio
             if (todolist.Count > 1)
             {
                 RemoteProcess r;
-                r = new RemoteProcess();
                 r = (RemoteProcess)todolist[1];
                 listViewRemoteLocations.Items[r.IndexList].SubItems[1].Text = statusDir2;
             }
@@ -1069,7 +1061,6 @@ namespace LanraVio
             if (todolist.Count > 2)
             {
                 RemoteProcess r;
-                r = new RemoteProcess();
                 r = (RemoteProcess)todolist[2];
                 listViewRemoteLocations.Items[r.IndexList].SubItems[1].Text = statusDir3;
             }
@@ -1081,7 +1072,6 @@ namespace LanraVio
             if (todolist.Count > 3)
             {
                 RemoteProcess r;
-                r = new RemoteProcess();
                 r = (RemoteProcess)todolist[3];
                 listViewRemoteLocations.Items[r.IndexList].SubItems[1].Text = statusDir4;
             }
@@ -1093,7 +1083,6 @@ namespace LanraVio
             if (todolist.Count > 4)
             {
                 RemoteProcess r;
-                r = new RemoteProcess();
                 r = (RemoteProcess)todolist[4];
                 listViewRemoteLocations.Items[r.IndexList].SubItems[1].Text = statusDir5;
             }
@@ -1197,7 +1186,6 @@ namespace LanraVio
             if (todolist.Count > 5)
             {
                 RemoteProcess r;
-                r = new RemoteProcess();
                 r = (RemoteProcess)todolist[5];
                 listViewRemoteLocations.Items[r.IndexList].SubItems[1].Text = statusDir6;
             }
@@ -1210,7 +1198,6 @@ namespace LanraVio
             if (todolist.Count > 5)
             {
                 RemoteProcess r;
-                r = new RemoteProcess();
                 r = (RemoteProcess)todolist[5];
                 listViewRemoteLocations.Items[r.IndexList].SubItems[1].Text = statusDir6;
             }
