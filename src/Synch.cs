@@ -48,7 +48,7 @@ namespace LanraVio
                     {
                         Directory.CreateDirectory(filepath);
                     }
-                    catch (System.Exception ex2)
+                    catch (System.Exception)
                     {
                         error.log("CopyFiles() Can't access " + filepath +"  " + pstatus.ToString() , "error-net.log");
                         pmainform.UpdateUIFromThread("Can't access " + filepath, pstatus);

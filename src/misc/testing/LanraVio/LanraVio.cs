@@ -199,7 +199,6 @@ namespace LanraVio
                 }
 
                 DirectoryInfo di;
-                di = new DirectoryInfo(Setup.netpath);
                 string[] dirs = Directory.GetDirectories(Setup.netpath);
                 for (int x = 0; x < dirs.Length; x++)
                 {
@@ -290,7 +289,6 @@ namespace LanraVio
                 // Create data table
                 DataTable table = new DataTable("FormSettings");
                 Type type_i = System.Type.GetType("System.Int32");
-                Type type_d = System.Type.GetType("System.Double");
                 Type type_s = System.Type.GetType("System.String");
 
                 // Create columns
@@ -546,7 +544,6 @@ namespace LanraVio
                 bool found;
                 RemoteProcess r;
                 int x;
-                int start = todolist.Count;
                 for (int i = 0; i < listViewRemoteLocations.Items.Count; i++)
                 {
                     RemoteProcess l;
