@@ -279,7 +279,7 @@ namespace LanraVio
             statusInitiateUpdate = "FW " + System.DateTime.Now.ToLongTimeString();
             TS_StartSyncFromFW();
         }
-        private DataSet setNetfaults(string filename)
+        private DataSet setNetDefaults(string filename)
         {
 
             DataSet Answer = new DataSet("MenuSettings");
@@ -334,7 +334,7 @@ namespace LanraVio
             catch (Exception ex)
             {
                 error.log(ex.Message + ex.StackTrace, "error-net.log");
-                Answer = setNetfaults(filename);
+                Answer = setNetDefaults(filename);
             }
             return Answer;
         }
